@@ -111,7 +111,7 @@ public class KDMenu : MonoBehaviour {
 			GUI.Button(cKDButtons[0].rButton, cKDButtons[0].ttImage);
 			if (GUI.Button(cKDButtons[3].rButton, cKDButtons[3].ttImage)) {
 				bViewCreated = false;
-				SoundManager.PlaySound(AudioManager.eSounds.MENU_PRESS);
+				SoundManager.PlaySound(AudioManager.eSounds.MENU_PRESS, 0, false);
 			}
 		}else {
 			for (int i = 0; i < nRCount; i++) {
@@ -134,7 +134,7 @@ public class KDMenu : MonoBehaviour {
 			GUI.Button(cKDButtons[2].rButton, cKDButtons[2].ttImage);
 			if (GUI.Button(cKDButtons[1].rButton, cKDButtons[1].ttImage)) {
 				bViewCreated = true;
-				SoundManager.PlaySound(AudioManager.eSounds.MENU_PRESS);
+				SoundManager.PlaySound(AudioManager.eSounds.MENU_PRESS, 0, false);
 			}
 		}
 		
@@ -143,7 +143,7 @@ public class KDMenu : MonoBehaviour {
 		if (GUI.Button(cKDButtons[4].rButton, cKDButtons[4].ttImage)) {
 			bTransition = true;
 			bViewCreated = true;
-			SoundManager.PlaySound(AudioManager.eSounds.MENU_PRESS);
+			SoundManager.PlaySound(AudioManager.eSounds.MENU_PRESS, 0, false);
 			cMenu.ChangeMenu(Menu.eMenus.Main);
 		}
 	}
