@@ -25,13 +25,13 @@ static class Keys
 		return l.ToArray();
 	}
 
-	/// <summary>From the main menu: the writing screen, the keyboard, the text, and Done.</summary>
+	/// <summary>From the main menu: the writing screen, the keyboard, the text, Done, and the keyboard hides.</summary>
 	public static string[] Send(string sText)
 	{
 		List<string> l = new List<string> { Create, TypeWriter, Open };
 		l.AddRange(Type(sText));
 		l.Add(Done);
-		l.Add("wait 3");
+		l.Add("wait 20");
 		return l.ToArray();
 	}
 }

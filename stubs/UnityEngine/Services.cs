@@ -73,7 +73,7 @@ namespace UnityEngine
 		public static void Save()
 		{
 			if (dPrefs != null)
-				File.WriteAllText(Path.Combine(SystemInfo.sFolder, "playerprefs.json"), JsonSerializer.Serialize(dPrefs));
+				File.WriteAllText(Path.Combine(SystemInfo.sFolder, "playerprefs.json"), JsonSerializer.Serialize(dPrefs, new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
 		}
 	}
 
