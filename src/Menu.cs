@@ -92,6 +92,7 @@ public class Menu : MonoBehaviour
 		{
 			case eMenus.Main:
 				cServer.GetKarma();
+				UpdateUnreadFortune();
 				break;
 			case eMenus.Write:
 				cWriteMenu.Visible();

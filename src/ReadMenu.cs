@@ -105,6 +105,7 @@ public class ReadMenu : MonoBehaviour
 		FacebookAndroidManager.authDidFailEvent += FBLoginFail;
 		TwitterAndroidManager.loginDidFailEvent += TWLoginFail;
 		TwitterAndroidManager.loginDidSucceedEvent += TWLoginSuccess;
+		EtceteraManager.alertButtonClickedEvent += AlertPressed;
 		vOriginalSliderPos = goSlider.transform.position;
 		LightOff();
 		goGong.renderer.enabled = false;
