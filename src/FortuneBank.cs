@@ -89,12 +89,8 @@ public class FortuneBank : MonoBehaviour {
             string[] split = sData.Split(new char[] { ',' });
             
 			CFortune cFortune;
-			// Only one comma in the message is rejoined; a message with more commas loses
-			// everything after its second comma.
-			if(split.Length == 6)			
-				cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), split[4] + "," + split[5]);	
-			else
-				cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), split[4]);
+			// Every field after the fourth is the message, rejoined with its commas.
+			cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), string.Join(",", split, 4, split.Length - 4));
 		    cFortune.nIndex = System.Convert.ToInt32(split[0]);
 
 		    // The indexer assignment replaces an existing entry, so a duplicate id overwrites the
@@ -124,10 +120,7 @@ public class FortuneBank : MonoBehaviour {
             //Split each fortune
             string[] split = sData.Split(new char[] { ',' });
 			CFortune cFortune = null;
-			if(split.Length == 6)			
-				cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), split[4] + "," + split[5]);	
-			else
-				cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), split[4]);
+			cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), string.Join(",", split, 4, split.Length - 4));
 			// Sent fortunes take the loop index, not the stored first field.
 			cFortune.nIndex = i;
 		    try
@@ -217,6 +210,7 @@ public class FortuneBank : MonoBehaviour {
             CFortune cFortune = new CFortune(_ID, _Karma,0, _Fortune);
 			cFortune.sMsg = _Fortune;
 			cFortune.nIndex = index;
+            dRFortunes[_ID] = cFortune;
             lUnreadFortunes.Add(cFortune);
         }
         PlayerPrefs.Save();
@@ -238,6 +232,7 @@ public class FortuneBank : MonoBehaviour {
 
             CFortune cFortune = new CFortune(_ID, _Karma, 0, _Fortune);
 			cFortune.sMsg = _Fortune;
+			cFortune.nIndex = index;
             dSFortunes[_ID] = cFortune;
             lSentFortunes.Add(cFortune);
         }
