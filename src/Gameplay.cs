@@ -54,6 +54,8 @@ public class Gameplay : MonoBehaviour
         // app.
         EtceteraManager.singleFieldPromptTextEntered += (string _Text) => FinishWriting(_Text);
         EtceteraManager.promptCancelled += () => CancelWriting();	
+        TwitterAndroidManager.loginDidSucceedEvent += (string _User) => LogInTwitter();
+        FacebookAndroidManager.authDidSucceedEvent += LogInFacebook;
 
         ChangeState(eState.START);
 	}
@@ -83,17 +85,17 @@ public class Gameplay : MonoBehaviour
                 break;
             case eState.OPENED:
                 Debug.Log("Phase Opened");
-                // The response is read as "fortune,id", so a fortune containing a comma is cut
-                // short and its id is read from the wrong field.
-                string[] splits = wPost.text.Split(new char[] { ',' });
-                nMessageID = System.Convert.ToInt32(splits[1]);
+                // The response is read as "fortune,id"; the id follows the last comma, since a
+                // fortune may hold commas.
+                int nComma = wPost.text.LastIndexOf(',');
+                nMessageID = System.Convert.ToInt32(wPost.text.Substring(nComma + 1));
 				
                 if (nMessageID == -1)
                 {
                     ChangeState(eState.ERROR);
                     return;
                 }
-                sFortune = splits[0];               
+                sFortune = wPost.text.Substring(0, nComma);
 
                 break;
             case eState.WRITING:
@@ -103,10 +105,23 @@ public class Gameplay : MonoBehaviour
 
                 break;
             case eState.POST_TWEET:
-
+                // Signing in returns to OPENED through LogInTwitter; the next press posts.
+                if (!bLoggedInTwitter)
+                {
+                    TwitterAndroid.showLoginDialog();
+                    break;
+                }
+                TwitterAndroid.postUpdate(sFortune + " #FortuneIt");
+                ChangeState(eState.OPENED);
                 break;
             case eState.POST_FB:
-
+                if (!bLoggedInFB)
+                {
+                    FacebookAndroid.showLoginDialog();
+                    break;
+                }
+                FacebookBinding.postMessage(sFortune);
+                ChangeState(eState.OPENED);
                 break;
             case eState.ERROR:
                 Debug.Log("Error, Bad Fortune!");
@@ -199,6 +214,7 @@ public class Gameplay : MonoBehaviour
                     Vote(true);
                 if (GUI.Button(new Rect(Screen.width * 0.9f, 0f, Screen.width * 0.10f, Screen.width * 0.15f), "Vote Down"))
                     Vote(false);
+                GUI.Box(new Rect(Screen.width * 0.1f, Screen.height * 0.3f, Screen.width * 0.8f, Screen.height * 0.105f), sFortune);
                 
                 break;
         }
@@ -246,6 +262,7 @@ public class Gameplay : MonoBehaviour
     }
     void Vote(bool bUp)
     {
+        scriptFortune.Vote(nMessageID, bUp ? 1 : 0);
     }
     //TWITTER*************************//
     void LogInTwitter()
