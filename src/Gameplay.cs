@@ -111,7 +111,7 @@ public class Gameplay : MonoBehaviour
                     TwitterAndroid.showLoginDialog();
                     break;
                 }
-                TwitterAndroid.postUpdate(sFortune + " #FortuneIt");
+                TwitterAndroid.postUpdate(sFortune);
                 ChangeState(eState.OPENED);
                 break;
             case eState.POST_FB:

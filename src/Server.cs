@@ -351,8 +351,6 @@ public class Server : MonoBehaviour
 
         cFBank.SaveRFortune(nID, nFtnKarma, sMsg, true);
         GameObject.Find("Manager").GetComponent<Menu>().UpdateUnreadFortune();
-        EtceteraBinding.setBadgeCount(cFBank.lUnreadFortunes.Count);
-        PlayerPrefs.SetInt("nBadge", cFBank.lUnreadFortunes.Count);
         Debug.Log("SAVED");
 	}
 }

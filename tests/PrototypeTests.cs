@@ -17,7 +17,7 @@ public class PrototypeTests
 			Assert.Contains("prompt Write a fortune!", sOut.Split("end look")[0]);
 			Assert.Contains("gui Box \"one, two\"", sOut.Split("end look")[1]);
 			Assert.Contains("fortune 5: likes 1, dislikes 0, reports 0", service.Log);
-			Assert.Contains("twitter: post \"one, two #FortuneIt\"", sOut);
+			Assert.Contains("twitter: post \"one, two\"", sOut);
 			Assert.Contains("facebook: post \"one, two\"", sOut);
 			Assert.True(Game.Shows(sOut, "gui Button \"Vote Up\""));
 			Assert.DoesNotContain("end look", Game.Run(1, Build.NewDevice(), service, GetFortune, "cancel", "look"));

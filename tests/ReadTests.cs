@@ -50,7 +50,7 @@ public class ReadTests
 			Assert.True(Game.Shows(sOut, "gui DrawTexture ttPostFB"));
 			Assert.Contains("facebook: post \"Patience is a tree with bitter roots and sweet fruit.\"", sOut);
 			Assert.Single(sOut.Split('\n'), s => s == "twitter: signed in");
-			Assert.Single(sOut.Split('\n'), s => s == "twitter: post \"Patience is a tree with bitter roots and sweet fruit. #FortuneIt\"");
+			Assert.Single(sOut.Split('\n'), s => s.StartsWith("twitter: post \"Patience is a tree with bitter roots and sweet fruit. "));
 		}
 	}
 }

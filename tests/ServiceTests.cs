@@ -93,7 +93,6 @@ public class ServiceTests
 			string sOut = Game.Run(2, sDevice, service, "wait 2", "push hello", "wait 2", "look");
 			Game.NoException(sOut);
 			Assert.True(Game.Shows(sOut, "gui Box \"Unread 2\""));
-			Assert.Contains("etcetera: badge 2", sOut);
 			Assert.Contains("\"rf1\":\"s:1,3,0,0,The cookie you crack today holds tomorrow's luck.\"", Prefs(sDevice));
 		}
 	}
