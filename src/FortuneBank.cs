@@ -175,6 +175,8 @@ public class FortuneBank : MonoBehaviour {
         {
 			index = nTotalSent;
 			
+			_Fortune.nIndex = index;
+			
             sData = index + "," + _Fortune.nID + "," + _Fortune.nKarma + ",0," + _Fortune.sMsg;
             nTotalSent++;
 			

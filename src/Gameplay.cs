@@ -6,7 +6,7 @@ public class Gameplay : MonoBehaviour
 {
     /// <summary>
     /// States follow this order: START, WRITING, OPENING, OPENED; ERROR is entered when the service
-    /// returns id -1.
+    /// returns id -1 or the post fails.
     /// </summary>
     private enum eState
     {
@@ -86,9 +86,9 @@ public class Gameplay : MonoBehaviour
             case eState.OPENED:
                 Debug.Log("Phase Opened");
                 // The response is read as "fortune,id"; the id follows the last comma, since a
-                // fortune may hold commas.
+                // fortune may hold commas. A failed post leaves no text, and reads as id -1.
                 int nComma = wPost.text.LastIndexOf(',');
-                nMessageID = System.Convert.ToInt32(wPost.text.Substring(nComma + 1));
+                nMessageID = nComma < 0 ? -1 : System.Convert.ToInt32(wPost.text.Substring(nComma + 1));
 				
                 if (nMessageID == -1)
                 {
@@ -241,8 +241,8 @@ public class Gameplay : MonoBehaviour
             for (int i = 0; i < Input.touchCount; i++)
             {
                 // The delta is taken against last frame's position before that position is
-                // replaced.
-                touchDelta[i] = Input.GetTouch(i).position - touchPos[i];
+                // replaced; a finger that has just touched down has not moved.
+                touchDelta[i] = Input.GetTouch(i).phase == TouchPhase.Began ? new Vector2(0f, 0f) : Input.GetTouch(i).position - touchPos[i];
                 touchPos[i] = Input.GetTouch(i).position;
             }
 

@@ -312,6 +312,10 @@ public class KDMenu : MonoBehaviour {
 		lWriteBtns[0].rButton = new Rect(rVisible.x, rKarmaMenu.y + rVisible.y + rVisible.height*0.01f, rVisible.width, rVisible.height*0.19f);
 		lReadBtns[0].rButton = new Rect(rVisible.x, rKarmaMenu.y + rVisible.y + rVisible.height*0.01f, rVisible.width, rVisible.height*0.19f);
 		UpdateKDButtons();
+		// UpdateKDButtons re-stacks the list shown, so the other one is re-stacked too.
+		bViewCreated = !bViewCreated;
+		UpdateKDButtons();
+		bViewCreated = !bViewCreated;
 	}
 
 	/// <summary>

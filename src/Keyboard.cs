@@ -566,6 +566,12 @@ public class Keyboard : MonoBehaviour {
 		bShift = true;
 		nTransition = 0;
 		bDisplay = true;
+		// Hidden on the number pad, the keyboard opens again with the letter pad's shift and
+		// backspace keys.
+		if (bNumPad) {
+			rCommands[0].width = rKeyboard.width * .1f * 1.4f;
+			rCommands[6] = new Rect(rChar[12].xMax, rCommands[6].y, rKeyboard.width * .1f * 1.7f, rCommands[6].height);
+		}
 		bNumPad = false;
 	}
 
@@ -584,6 +590,8 @@ public class Keyboard : MonoBehaviour {
 			GameObject.Find("Manager").GetComponent<PopUpManager>().ShowPopUp(PopUpManager.ePopUp.FSHORT);
 		}
 		else {
+			// Input stops at once, as with the hide key, so the accepted message can't change.
+			bActive = false;
 			bTransition = true;
 			nTransition = 1;
 			bMsgReady = true;

@@ -425,6 +425,7 @@ public class ReadMenu : MonoBehaviour
 				cFBank.SaveRFortune(currFortune, false);
 				cFBank.lUnreadFortunes.RemoveAt(0);
 				cFBank.lReadFortunes.Add(currFortune);
+				currFortune = null;
 				Destroy(goCurFortune);
 				Destroy(goCurFStrip);
 				Destroy(goCurFBreak);

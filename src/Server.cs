@@ -83,7 +83,8 @@ public class Server : MonoBehaviour
 				nFav 	= Convert.ToInt32(sSplit2[1]);
 				nUnfav 	= Convert.ToInt32(sSplit2[2]);
 
-				try{cFBank.dRFortunes[nID].nKarma = nFav - nUnfav;}catch{Debug.Log("Catch Received " + sSplit[i]);}
+				// A fortune that this phone no longer holds is skipped.
+				try{cFBank.dRFortunes[nID].nKarma = nFav - nUnfav;}catch{Debug.Log("Catch Received " + sSplit[i]); continue;}
 				cFBank.SaveRFortune(cFBank.dRFortunes[nID],false);
 			}
 			cKDMenu.UpdateKDKarma();
@@ -118,7 +119,7 @@ public class Server : MonoBehaviour
 				nFav 	= Convert.ToInt32(sSplit2[1]);
 				nUnfav 	= Convert.ToInt32(sSplit2[2]);
 
-				try{cFBank.dSFortunes[nID].nKarma = nFav - nUnfav;}catch{Debug.Log("Catch Sent" + sSplit[i]);}
+				try{cFBank.dSFortunes[nID].nKarma = nFav - nUnfav;}catch{Debug.Log("Catch Sent" + sSplit[i]); continue;}
 				cFBank.SaveSFortune(cFBank.dSFortunes[nID],false);
 			}
 			
@@ -133,7 +134,8 @@ public class Server : MonoBehaviour
 			bSendFortune = true;
 
 			string[] sSplit = wPost.text.Split('&');
-			if(Convert.ToInt32(sSplit[0]) == 1)
+			// A failed post leaves no text; it and a reply without the four fields show as rejected.
+			if(sSplit.Length > 3 && Convert.ToInt32(sSplit[0]) == 1)
 			{
 				cSendFortune.nID = Convert.ToInt32(sSplit[1]);
 				cFBank.SaveSFortune(cSendFortune.nID, 0, cSendFortune.sMsg, true);

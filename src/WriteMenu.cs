@@ -72,7 +72,7 @@ public class WriteMenu : MonoBehaviour
 			yield return 0;
 		}
 		bInactive = true;
-		TurnOnShine();
+		StartCoroutine("TurnOnShine");
 	}
 	private IEnumerator StopAnimation(float _Wait)
 	{
@@ -115,6 +115,9 @@ public class WriteMenu : MonoBehaviour
 				StopCoroutine("TurnOnShine");
 				StopCoroutine("TurnOffShine");
 				StopCoroutine("TurnSlipInvisible");
+				// A shine already on is turned off here, since TurnOffShine no longer will.
+				if (bFCShine)
+					FCShineOff();
 				return;
 			}
 			if (!goCookie.animation.isPlaying)

@@ -72,6 +72,14 @@ public class GameTests
 	}
 
 	[Fact]
+	public void KeyboardHiddenOnTheNumberPadOpensOnTheLetterPad()
+	{
+		string sOut = Typed(Keys.Swap, Keys.Hide, "wait 20", Keys.TypeWriter, Keys.Open);
+		Assert.True(Game.Shows(sOut, "gui Button \"\" 0,750,89.6,90"));
+		Assert.True(Game.Shows(sOut, "gui RepeatButton \"\" 544,750,108.8,90"));
+	}
+
+	[Fact]
 	public void BackspaceRepeatsWhileHeldAndClearEmpties()
 	{
 		List<string> l = new List<string>(Keys.Type("abcdefgh"));
@@ -106,6 +114,18 @@ public class GameTests
 		EngineHost.SetScreen(640, 960);
 		EngineHost.SceneBuilder = Scenes.Build;
 		EngineHost.LoadScene(2);
+	}
+
+	/// <summary>As in Unity, the tab's button answers on the tap's last frame, so no later touch re-stacks the list.</summary>
+	[Fact]
+	public void ReceivedTabShowsItsStripsStacked()
+	{
+		LoadGame();
+		EngineHost.Frame(new List<Touch>());
+		GameObject.Find("Manager").GetComponent<Menu>().ChangeMenu(Menu.eMenus.Karma);
+		EngineHost.Frame(new List<Touch> { new Touch { position = new Vector2(448, 960 - 96), phase = TouchPhase.Began } });
+		EngineHost.Frame(new List<Touch>());
+		Assert.Contains("gui Box ttFortuneStrip 64,307.2,512,109.4", EngineHost.Look());
 	}
 
 	[Theory]

@@ -22,5 +22,9 @@ public class PrototypeTests
 			Assert.True(Game.Shows(sOut, "gui Button \"Vote Up\""));
 			Assert.DoesNotContain("end look", Game.Run(1, Build.NewDevice(), service, GetFortune, "cancel", "look"));
 		}
+		// With no service the post fails: the opened cookie ends in the error state.
+		string sFailed = Game.Run(1, Build.NewDevice(), null, GetFortune, "prompt mine", PullApart, "wait 2");
+		Game.NoException(sFailed);
+		Assert.Contains("log: Error, Bad Fortune!", sFailed);
 	}
 }

@@ -31,12 +31,16 @@ public class ReadTests
 	{
 		using (Service service = new Service())
 		{
-			string sOut = Game.Run(2, Build.NewDevice(), service, ServiceTests.ToText.Concat(new[] { Report, "wait 2", "look", "alert Back", Report, "alert Report", Home, "wait 2", "look" }).ToArray());
+			string[] aPush = { "wait 2", "push hello", "wait 2" };
+			string sOut = Game.Run(2, Build.NewDevice(), service, aPush.Concat(ServiceTests.ToText).Concat(new[] { Report, "wait 2", "look", "alert Back", Report, "alert Report", Home, "wait 2", "look", ServiceTests.Read, "wait 2", "look" }).ToArray());
 			Game.NoException(sOut);
-			Assert.Contains("alert Report: Do you wish to report this fortune? [Back] [Report]", sOut.Split("end look")[0]);
+			string[] aLooks = sOut.Split("end look");
+			Assert.Contains("alert Report: Do you wish to report this fortune? [Back] [Report]", aLooks[0]);
 			Assert.Single(service.Log.Split('\n'), s => s.StartsWith("fortune 4:"));
 			Assert.Contains("fortune 4: likes 0, dislikes 0, reports 1", service.Log);
-			Assert.True(Game.Shows(sOut, "gui Box \"Unread 0\""));
+			Assert.Contains("gui Box \"Unread 1\"", aLooks[1]);
+			// The next cookie shows no text before it is cracked.
+			Assert.DoesNotContain("gui Box \"Patience", aLooks[2]);
 		}
 	}
 

@@ -66,6 +66,8 @@ public class ServiceTests
 			Assert.Contains("\"sf0\":\"s:0,5,0,0,Hello there\"", Prefs(sDevice));
 			Assert.Contains("\"rf1\":\"s:1,3,0,0,The cookie you crack today holds tomorrow's luck.\"", Prefs(sDevice));
 		}
+		// With no service the post fails, and shows as rejected.
+		Assert.True(Game.Shows(Game.Run(2, Build.NewDevice(), null, Keys.Send("hello there").Append("look").ToArray()), "alert Fortune Rejected"));
 	}
 
 	[Fact]
@@ -81,6 +83,11 @@ public class ServiceTests
 			List<string> look = Game.LastLook(sOut);
 			int i = look.FindIndex(s => s.StartsWith("gui Box \"Hello there\""));
 			Assert.Equal("ttBlank ttBlank ttGoldNumbers[11] ttGoldNumbers[1] ttDownArrow", string.Join(" ", look.Skip(i + 1).Take(5).Select(s => s.Split(' ')[2])));
+			// The phone's fortunes are gone, its id stays: the service's lists name fortunes it no longer holds.
+			File.Delete(Path.Combine(sDevice, "playerprefs.json"));
+			sOut = Game.Run(2, sDevice, service, Karma, "wait 2");
+			Game.NoException(sOut);
+			Assert.Contains("etcetera: badge", sOut.Substring(sOut.IndexOf("RFortunes:")));
 		}
 	}
 
