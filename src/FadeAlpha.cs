@@ -14,7 +14,6 @@ public class FadeAlpha : MonoBehaviour
 	// Use this for initialization
 	void Start () 
     {
-        cOriginal = new Color(0f, 0f, 0f, 0f);
         // The tint read here is what Reset restores later, so Start must run before Reset is
         // called.
         cOriginal = renderer.material.GetColor("_TintColor");

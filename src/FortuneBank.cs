@@ -88,9 +88,8 @@ public class FortuneBank : MonoBehaviour {
             //Split each fortune
             string[] split = sData.Split(new char[] { ',' });
             
-			CFortune cFortune;
 			// Every field after the fourth is the message, rejoined with its commas.
-			cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), string.Join(",", split, 4, split.Length - 4));
+			CFortune cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), string.Join(",", split, 4, split.Length - 4));
 		    cFortune.nIndex = System.Convert.ToInt32(split[0]);
 
 		    // The indexer assignment replaces an existing entry, so a duplicate id overwrites the
@@ -99,7 +98,7 @@ public class FortuneBank : MonoBehaviour {
             {
                 dRFortunes[cFortune.nID] = cFortune;
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 Debug.Log("error at : " + sData);
             }
@@ -119,8 +118,7 @@ public class FortuneBank : MonoBehaviour {
 			Debug.Log("SENT: " + sData);
             //Split each fortune
             string[] split = sData.Split(new char[] { ',' });
-			CFortune cFortune = null;
-			cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), string.Join(",", split, 4, split.Length - 4));
+			CFortune cFortune = new CFortune(System.Convert.ToInt32(split[1]), System.Convert.ToInt32(split[2]), System.Convert.ToInt32(split[3]), string.Join(",", split, 4, split.Length - 4));
 			// Sent fortunes take the loop index, not the stored first field.
 			cFortune.nIndex = i;
 		    try
@@ -131,7 +129,7 @@ public class FortuneBank : MonoBehaviour {
                 lSentFortunes.Add(cFortune);
 				
 			}			
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 Debug.Log("error at : " + sData);
             }
@@ -140,7 +138,7 @@ public class FortuneBank : MonoBehaviour {
 	}	
 	public void SaveRFortune(CFortune _Fortune, bool _New)
 	{
-		int index = -1;
+		int index;
 		string sData;
 		if(_New)
 		{
@@ -169,7 +167,7 @@ public class FortuneBank : MonoBehaviour {
 	}
     public void SaveSFortune(CFortune _Fortune, bool _New)
     {
-		int index = -1;
+		int index;
         string sData;
         if (_New)
         {
@@ -210,7 +208,6 @@ public class FortuneBank : MonoBehaviour {
             Debug.Log(nTotalReceived);
 
             CFortune cFortune = new CFortune(_ID, _Karma,0, _Fortune);
-			cFortune.sMsg = _Fortune;
 			cFortune.nIndex = index;
             dRFortunes[_ID] = cFortune;
             lUnreadFortunes.Add(cFortune);
@@ -233,7 +230,6 @@ public class FortuneBank : MonoBehaviour {
             Debug.Log(nTotalSent);
 
             CFortune cFortune = new CFortune(_ID, _Karma, 0, _Fortune);
-			cFortune.sMsg = _Fortune;
 			cFortune.nIndex = index;
             dSFortunes[_ID] = cFortune;
             lSentFortunes.Add(cFortune);

@@ -6,7 +6,7 @@ public class Initialize : MonoBehaviour
 	void Start () 
     {
         // The menu texture is stretched to fill the screen at any resolution.
-        GameObject.Find("Menu").guiTexture.pixelInset = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+        GameObject.Find("Menu").guiTexture.pixelInset = new Rect(0f, 0f, Screen.width, Screen.height);
 	}
 	
 	// Update is called once per frame

@@ -158,7 +158,6 @@ public class KDMenu : MonoBehaviour {
 						// rVisible.yMax minus one strip height, so at least one strip's worth of
 						// list remains past the visible area.
 						fMaxY = rVisible.yMax - lWriteBtns[0].rButton.height;
-						fMove = 0;
 						// Touch delta is scaled by 50 and by frame time, so the scroll distance
 						// for a given drag speed does not depend on frame rate. For example, a
 						// delta of 10 at 0.02 s per frame moves the list 10 strips' worth of
@@ -183,7 +182,6 @@ public class KDMenu : MonoBehaviour {
 					}else{
 						float fMaxY, fMove;
 						fMaxY = rVisible.yMax - lReadBtns[0].rButton.height;
-						fMove = 0;
 						fMove = Input.GetTouch(0).deltaPosition.y * 50.0f * Time.deltaTime;
 						if (lReadBtns[lReadBtns.Count-1].rButton.yMax - fMove > fMaxY) {
 							lReadBtns[0].rButton = new Rect(lReadBtns[0].rButton.x, lReadBtns[0].rButton.y - fMove,

@@ -491,7 +491,7 @@ public class Keyboard : MonoBehaviour {
 		PlayTapSound();
 		// Keys run 1-9 then 0, so index 9 types '0' and the others type _Index + 1.
 		if (_Index == 9)
-			sMessage += 0.ToString();
+			sMessage += "0";
 		else
 			sMessage += (_Index + 1).ToString();
 		UpdateCounter();

@@ -149,7 +149,7 @@ public class ReadMenu : MonoBehaviour
 					// Needs a leftward drag of more than 20 px in one frame. bOnce keeps the swipe
 					// from firing twice while the strip animation runs, and the null check skips
 					// it if no fortune has been loaded.
-					if (Input.GetTouch (0).deltaPosition.x<-20f && !bOnce && !bOnce && currFortune!=null)
+					if (Input.GetTouch (0).deltaPosition.x<-20f && !bOnce && currFortune!=null)
 					{
 						goCurFStrip.animation.Play("SwipeOff");
 						bOnce = true;

@@ -75,13 +75,9 @@ public class Server : MonoBehaviour
 			{
 				string[] sSplit2 = sSplit[i].Split('&');
 				
-				int nID = 0;
-				int nFav = 0;
-				int nUnfav = 0;
-
-				nID 	= Convert.ToInt32(sSplit2[0]);
-				nFav 	= Convert.ToInt32(sSplit2[1]);
-				nUnfav 	= Convert.ToInt32(sSplit2[2]);
+				int nID 	= Convert.ToInt32(sSplit2[0]);
+				int nFav 	= Convert.ToInt32(sSplit2[1]);
+				int nUnfav 	= Convert.ToInt32(sSplit2[2]);
 
 				// A fortune that this phone no longer holds is skipped.
 				try{cFBank.dRFortunes[nID].nKarma = nFav - nUnfav;}catch{Debug.Log("Catch Received " + sSplit[i]); continue;}
@@ -111,13 +107,9 @@ public class Server : MonoBehaviour
 			{
 				string[] sSplit2 = sSplit[i].Split('&');
 				
-				int nID = 0;
-				int nFav = 0;
-				int nUnfav = 0;
-
-				nID 	= Convert.ToInt32(sSplit2[0]);
-				nFav 	= Convert.ToInt32(sSplit2[1]);
-				nUnfav 	= Convert.ToInt32(sSplit2[2]);
+				int nID 	= Convert.ToInt32(sSplit2[0]);
+				int nFav 	= Convert.ToInt32(sSplit2[1]);
+				int nUnfav 	= Convert.ToInt32(sSplit2[2]);
 
 				try{cFBank.dSFortunes[nID].nKarma = nFav - nUnfav;}catch{Debug.Log("Catch Sent" + sSplit[i]); continue;}
 				cFBank.SaveSFortune(cFBank.dSFortunes[nID],false);
@@ -191,15 +183,11 @@ public class Server : MonoBehaviour
 			bGetFirstFtn = true;
 
 			string[] sSplit = wGetFirstFtn.text.Split('&');
-			string sMsg = string.Empty;
+			string sMsg = sSplit[0];
+			int nID = Convert.ToInt32(sSplit[1]);
+			int nFtnKarma = Convert.ToInt32(sSplit[2]) - Convert.ToInt32(sSplit[3]);
 
-			int nID = 0;
-			int nKarma = 0;
-			sMsg = sSplit[0];
-			nID = Convert.ToInt32(sSplit[1]);
-			nKarma = Convert.ToInt32(sSplit[2]) - Convert.ToInt32(sSplit[3]);
-
-			cFBank.SaveRFortune(nID,nKarma,sMsg,true);
+			cFBank.SaveRFortune(nID,nFtnKarma,sMsg,true);
 
 			
 			GameObject.Find("Manager").GetComponent<Menu>().UpdateUnreadFortune();
@@ -345,11 +333,9 @@ public class Server : MonoBehaviour
 		
 		Debug.Log("Got Single Fortune" + wGetSingleFtn.text);
 
-		int nID = 0;
-		int nFtnKarma = 0;
 		string sMsg = sSplit[0];
-		nID = Convert.ToInt32(sSplit[1]);
-		nFtnKarma = Convert.ToInt32(sSplit[2]) - Convert.ToInt32(sSplit[3]);
+		int nID = Convert.ToInt32(sSplit[1]);
+		int nFtnKarma = Convert.ToInt32(sSplit[2]) - Convert.ToInt32(sSplit[3]);
 
         cFBank.SaveRFortune(nID, nFtnKarma, sMsg, true);
         GameObject.Find("Manager").GetComponent<Menu>().UpdateUnreadFortune();
