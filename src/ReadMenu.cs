@@ -309,9 +309,9 @@ public class ReadMenu : MonoBehaviour
 			default: break;
 		}
 	}
-	public void AlertPressed(string _S)
+	public void AlertPressed(string _Button)
 	{
-		if (_S == "Post")
+		if (_Button == "Post")
 		{
 			// 1 posts to Facebook and 2 to Twitter. nPost is then cleared so a later "Post" alert
 			// sends nothing.
@@ -321,7 +321,7 @@ public class ReadMenu : MonoBehaviour
 				TwitterBinding.postStatusUpdate(currFortune.sMsg + " #FortuneIt");
 			nPost = 0;
 		}
-		else if (_S == "Continue" && GetComponent<Menu>().eCurMenu == Menu.eMenus.Read)
+		else if (_Button == "Continue" && GetComponent<Menu>().eCurMenu == Menu.eMenus.Read)
 		{
 			goGong.renderer.enabled = false;
 			goSlider.renderer.enabled = false;
@@ -332,7 +332,7 @@ public class ReadMenu : MonoBehaviour
 			Destroy(goCurFBreak);
 			GetComponent<Menu>().ChangeMenu(Menu.eMenus.Main);
 		}
-		if (_S == "Report")
+		if (_Button == "Report")
 		{	
 			Debug.Log("REPORTING");
 			// Vote code 2 is a report. Like sends 1 and dislike sends 0.

@@ -31,8 +31,8 @@ public class Server : MonoBehaviour
 	public bool bGetURL 					= false;
 	public bool bGetFirstFtn 				= false;
 
-	bool bUpdateKD1 = false;
-	bool bUpdateKD2 = false;
+	bool bUpdateKDSent = false;
+	bool bUpdateKDReceived = false;
 	public int nKarma = -1;
 	
 	void Awake()
@@ -65,7 +65,7 @@ public class Server : MonoBehaviour
 		if(bGetAllReceivedFortunes == false && wGetAllReceivedFortunes != null && wGetAllReceivedFortunes.isDone && wGetAllReceivedFortunes.text != null)
 		{
 			bGetAllReceivedFortunes = true;
-			bUpdateKD2 = false;
+			bUpdateKDReceived = false;
 			
 			Debug.Log("RFortunes: " + wGetAllReceivedFortunes.text);
 			
@@ -96,7 +96,7 @@ public class Server : MonoBehaviour
 		if(bGetAllSentFortunes == false && wGetAllPostedFortunes != null && wGetAllPostedFortunes.isDone && wGetAllPostedFortunes.text != null)
 		{
 			bGetAllSentFortunes = true;
-			bUpdateKD1 = false;
+			bUpdateKDSent = false;
 
 			lFortunes.Clear();
 			
@@ -223,11 +223,11 @@ public class Server : MonoBehaviour
 
 	public void GetAllReceivedFortunes()
 	{
-		if(bUpdateKD2)
+		if(bUpdateKDReceived)
 			return;
 
 		Debug.Log("Getting RFortunes");
-		bUpdateKD2 = true;
+		bUpdateKDReceived = true;
 		bGetAllReceivedFortunes = false;
 
 		WWWForm dForm = new WWWForm();
@@ -241,11 +241,11 @@ public class Server : MonoBehaviour
 
 	public void GetAllSentFortunes()
 	{
-		if(bUpdateKD1)
+		if(bUpdateKDSent)
 			return;
 
 		Debug.Log("Getting SFortunes");
-		bUpdateKD1 = true;
+		bUpdateKDSent = true;
 		bGetAllSentFortunes = false;
 
 		WWWForm dForm = new WWWForm();
