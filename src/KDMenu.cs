@@ -53,11 +53,11 @@ public class KDMenu : MonoBehaviour {
 	}
 	
 	public void Init() {
-		// nDeviceType 0 and 1 pick a font for the wrapped style. Type 2 keeps no custom font, and
+		// Phone and Tablet pick a font for the wrapped style. Type 2 keeps no custom font, and
 		// Render draws its text with the default box style.
-		if (Menu.nDeviceType == 0) {
+		if (Menu.nDeviceType == Menu.devices.Phone) {
 			gsFortune.font = fFont10;
-		}else if (Menu.nDeviceType == 1) {
+		}else if (Menu.nDeviceType == Menu.devices.Tablet) {
 			gsFortune.font = fFont14;
 		}
 		InitKarmaMenu();

@@ -103,9 +103,9 @@ public class PopUpManager : MonoBehaviour {
 
 	void ButtonPressed(int _PopUp, int _BtnIndex)
 	{
-		switch(_PopUp)
+		switch((ePopUp)_PopUp)
 		{
-		case 0: //FB
+		case ePopUp.FBPOST:
 			if(_BtnIndex == 0)
 			{}
 			else //Post
@@ -115,7 +115,7 @@ public class PopUpManager : MonoBehaviour {
 
 			break;
 
-		case 1: //TW
+		case ePopUp.TWPOST:
 			if(_BtnIndex == 0)
 			{}
 			else //Post
@@ -125,17 +125,17 @@ public class PopUpManager : MonoBehaviour {
 
 			break;
 
-		case 2://FLONG
+		case ePopUp.FLONG:
 			break;
 
-		case 3: //FSHORT
+		case ePopUp.FSHORT:
 			break;
 
-		case 4://NETWORK
+		case ePopUp.NETWORK:
 			Application.Quit();
 			break;
 
-		case 5:
+		case ePopUp.NOREAD:
 			GetComponent<ReadMenu>().AlertPressed("Continue");
 			break;
 		}
